@@ -76,18 +76,22 @@ public class UniLogFileLogger
   /// <summary>Stop logging, and flush.</summary>
   public async Task Complete()
   {
-    // Unhooking before posting the completion marker keeps new messages from arriving after the
-    // writer is disposed.
+    // Unhooking stops new messages; one that another thread is already delivering is handled by
+    // the lock below.
     UniLog.OnLog -= OnLog;
     UniLog.OnWarning -= OnWarning;
     UniLog.OnError -= OnError;
     UniLog.OnFlush -= OnFlush;
 
-    // Signal a flush/dispose.
-    PostLog(null!, LogType.Completion);
+    // Under the lock that PostLog takes, no post falls between the marker and the close.
+    lock (_processor)
+    {
+      // Signal a flush/dispose.
+      PostLog(null!, LogType.Completion);
 
-    // Posts made after this call are refused, so nothing can follow the completion marker.
-    _processor.Complete();
+      // Posts made after this call are refused, so nothing can follow the completion marker.
+      _processor.Complete();
+    }
     await _processor.Completion; // Flush.
   }
 
@@ -96,16 +100,19 @@ public class UniLogFileLogger
   private void OnError(string message) => PostLog(message, LogType.Error);
   private void OnFlush() => PostLog(null!, LogType.Flush);
 
-  private void PostLog(string message, LogType type) =>
-    _processor.Post(new LogData
-    {
-      message = message,
-      type = type,
-      timestamp = DateTime.Now,
-      // Engine can be null.
-      fps = Engine?.PerfStats?.FPS ??
-            0,
-    });
+  private void PostLog(string message, LogType type)
+  {
+    lock (_processor)
+      _processor.Post(new LogData
+      {
+        message = message,
+        type = type,
+        timestamp = DateTime.Now,
+        // Engine can be null.
+        fps = Engine?.PerfStats?.FPS ??
+              0,
+      });
+  }
 
   private async Task Log(LogData data)
   {
